@@ -55,7 +55,7 @@ public class TankControler : MonoBehaviour
         // Sparks last 2 s and bullets last 5 s.
         Destroy(go, 2f);
 
-        GameObject bbb = Instantiate(bullet, bulletPos.transform.position, new Quaternion(bulletPos.localEulerAngles.x, bulletPos.localEulerAngles.y, bulletPos.localEulerAngles.z, 0)) as GameObject;
+        GameObject bbb = Instantiate(bullet, bulletPos.transform.position, bulletPos.rotation) as GameObject;
         Rigidbody rb = bbb.gameObject.GetComponent<Rigidbody>();
 
         rb.AddForce(bulletPos.transform.forward * 10000);
