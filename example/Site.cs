@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using UnityStandardAssets.Cameras;
 
 /// <summary>
-/// The scene: one construction site holding every script, wired to the objects its fields name.
-/// Plain objects and blank meshes, no art. Prefabs wait under an inactive holder, as assets would.
+/// The scene: a construction site holding every script, wired as its fields name. Prefabs wait under
+/// an inactive holder.
 /// </summary>
 public class Site
 {
@@ -18,17 +18,14 @@ public class Site
     public Transform brick;
     public PlacingObjects placing;
     public PlacingRods rod;
-    public BoxCollider rodPosition;
     public PumpFiller pump;
     public GameObject fillButton;
     public SandParticles sand;
-    public BoxCollider upComing;
     public TankControler tank;
     public Trailer trailer;
-    public BoxCollider destination;
     public WayPoints wayPoints;
     public WellConstruction wellBuilder;
-    public BoxCollider well;
+    public BoxCollider rodPosition, upComing, destination, well;
 
     /// <summary>Empties the scene, sets the level, builds the site and runs its first frame.</summary>
     public static Site Load(int level)
@@ -40,27 +37,25 @@ public class Site
         return site;
     }
 
-    static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, bool active = true)
+    static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0, float z = 0, bool active = true, string tag = "Untagged")
     {
-        GameObject o = new GameObject(name);
+        GameObject o = new GameObject(name) { tag = tag };
         o.transform.parent = parent?.transform;
         o.transform.localPosition = new Vector3(x, y, z);
         o.SetActive(active);
         return o;
     }
 
-    static GameObject Meshed(GameObject o, string name)
+    static GameObject Meshed(GameObject o)
     {
-        o.AddComponent<MeshRenderer>().material = new Material { name = name };
-        o.AddComponent<MeshFilter>().mesh = new Mesh { name = name };
+        o.AddComponent<MeshRenderer>().material = new Material { name = o.name };
+        o.AddComponent<MeshFilter>().mesh = new Mesh { name = o.name };
         return o;
     }
 
     Site()
     {
-        GameObject camera = Make("Main Camera", z: -10);
-        camera.AddComponent<Camera>();
-        camera.tag = "MainCamera";
+        Make("Main Camera", z: -10, tag: "MainCamera").AddComponent<Camera>();
         GameObject prefabs = Make("Prefabs", active: false);
 
         gameManager = Make("Game Manager").AddComponent<GameManager>();
@@ -86,9 +81,7 @@ public class Site
         cameraController = Make("Camera Controller").AddComponent<CameraController>();
 
         GameObject slot = Make("Slot");
-        brick = Make("Brick", slot).transform;
-        brick.tag = "PickAble";
-        brick.gameObject.AddComponent<BoxCollider>();
+        brick = Make("Brick", slot, tag: "PickAble").AddComponent<BoxCollider>().transform;
         Make("Bricks").AddComponent<PlacingBricks>().placingPositions = slot.transform;
 
         placing = Make("Placer").AddComponent<PlacingObjects>();
@@ -137,11 +130,9 @@ public class Site
         tank.cannon = Make("Cannon", tank.gameObject, y: 1);
         tank.bulletPos = Make("Muzzle", tank.cannon, z: 2).transform;
         tank.bulletPos.localRotation = Quaternion.Euler(new Vector3(90, 0, 0));
-        tank.bullet = Make("Bullet", prefabs);
-        tank.bullet.tag = "Bullet";
+        tank.bullet = Make("Bullet", prefabs, tag: "Bullet");
         tank.bullet.AddComponent<Rigidbody>();
-        tank.sparkParticles = Make("Sparks", prefabs);
-        tank.sparkParticles.tag = "Sparks";
+        tank.sparkParticles = Make("Sparks", prefabs, tag: "Sparks");
         tank.audioSource = tank.gameObject.AddComponent<AudioSource>();
         tank.fireSound = new AudioClip { name = "cannon fire" };
         tank.myCame = Make("Tank Camera", tank.gameObject, y: 3, z: -6);
@@ -158,25 +149,23 @@ public class Site
         trailer.mobileCrane.AddComponent<RCC_CarControllerV3>().canControl = false;
         trailer.level8NewPosition = Make("Level 8 Position", x: 60, z: 5);
         trailer.mobileCranControls = Make("Mobile Crane Controls", active: false);
-        destination = Make("Destination", x: 40, z: 30).AddComponent<BoxCollider>();
-        destination.tag = "Destination";
+        destination = Make("Destination", x: 40, z: 30, tag: "Destination").AddComponent<BoxCollider>();
 
         wayPoints = Make("Way Points", x: 30).AddComponent<WayPoints>();
         GameObject point = Make("Point A", wayPoints.gameObject, z: 1);
         Make("Point B", point, x: 2);
         Make("Point C", wayPoints.gameObject, z: 4);
 
-        wellBuilder = Meshed(Make("Pipe Maker", x: -40, y: 2), "Pipe Stack").AddComponent<WellConstruction>();
+        wellBuilder = Meshed(Make("Pipe Maker", x: -40, y: 2)).AddComponent<WellConstruction>();
         wellBuilder.isAllow = true;
-        wellBuilder.placingPrefab = Meshed(Make("Pipe", prefabs), "Blank");
+        wellBuilder.placingPrefab = Meshed(Make("Pipe", prefabs));
         wellBuilder.level5NewCamTarget = Make("Level 5 Camera Target");
         wellBuilder.level6NewCamTarget = Make("Level 6 Camera Target");
-        well = Make("Well", x: -40, z: 10).AddComponent<BoxCollider>();
-        well.tag = "Well";
+        well = Make("Well", x: -40, z: 10, tag: "Well").AddComponent<BoxCollider>();
         for (int i = 0; i < 3; i++)
         {
-            Meshed(Make("Ring " + i, well.gameObject, y: -i), "Ring " + i).transform.localScale = new Vector3(2, 0.5f, 2);
+            Meshed(Make("Ring " + i, well.gameObject, y: -i)).transform.localScale = new Vector3(2, 0.5f, 2);
         }
-        Make("Well Marker").tag = "Blinking";
+        Make("Well Marker", tag: "Blinking");
     }
 }

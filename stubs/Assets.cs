@@ -1,10 +1,10 @@
-// Plain stand-ins for the camera-rig and vehicle assets that the scripts use: they hold the values
-// the scripts set, and nothing moves a camera or drives a vehicle here.
+// Plain stand-ins for the assets the scripts use: the ootii camera controller, the standard assets'
+// free-look camera rig and its wall-clip guard, and the vehicle asset's car controller. They hold the
+// values the scripts set; nothing moves a camera or drives a vehicle here.
 using UnityEngine;
 
 namespace com.ootii.Cameras
 {
-    /// <summary>Stands in for the ootii camera controller: the transform the camera follows.</summary>
     public class CameraController : MonoBehaviour
     {
         public Transform Anchor;
@@ -13,7 +13,6 @@ namespace com.ootii.Cameras
 
 namespace UnityStandardAssets.Cameras
 {
-    /// <summary>Stands in for the standard assets' free-look camera rig.</summary>
     public class FreeLookCam : MonoBehaviour
     {
         public float m_LookAngle;
@@ -23,14 +22,12 @@ namespace UnityStandardAssets.Cameras
         public void SetTarget(Transform newTransform) => Target = newTransform;
     }
 
-    /// <summary>Stands in for the standard assets' wall-clip guard of the free-look rig.</summary>
     public class ProtectCameraFromWallClip : MonoBehaviour
     {
         public float closestDistance = 0.5f;
     }
 }
 
-/// <summary>Stands in for the vehicle asset's car controller: whether the player drives it.</summary>
 public class RCC_CarControllerV3 : MonoBehaviour
 {
     public bool canControl = true;

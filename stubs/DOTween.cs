@@ -1,6 +1,5 @@
-// Stand-in for DOTween (DG.Tweening): a small working replacement of the tweens the scripts use. A
-// tween starts from the value at its start, is ticked on each frame of Engine.Step, calls OnUpdate
-// after each tick and OnComplete once, and ends exactly on its target.
+// Stand-in for DOTween (DG.Tweening): a small working replacement of the tweens the scripts use,
+// ticked on each frame of Engine.Step and ending exactly on their targets.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -25,7 +24,6 @@ namespace DG.Tweening
         TweenCallback onUpdate, onComplete;
         bool playing = true;
 
-        /// <summary>apply gets the eased share of the way, 1 at the end.</summary>
         internal Tween(UnityEngine.Object target, float duration, Action<float> apply)
         {
             this.target = target;
@@ -118,12 +116,11 @@ namespace DG.Tweening
 
         public static Tween DOLocalRotate(this Transform target, Vector3 endValue, float duration) => Turn(target, duration, endValue, () => target.localRotation, q => target.localRotation = q);
 
-        /// <summary>Shakes the scale vibrato times along a direction turned up to randomness degrees
-        /// off the diagonal, fading out, and ends where it began.</summary>
+        // vibrato shakes along a direction up to randomness degrees off the diagonal, fading out.
         public static Tween DOShakeScale(this Transform target, float duration, float strength, int vibrato, float randomness)
         {
-            Vector3 from = target.localScale, turn = new Vector3(Random.Shared.NextSingle() * 2 - 1, Random.Shared.NextSingle() * 2 - 1, Random.Shared.NextSingle() * 2 - 1) * randomness;
-            Vector3 along = Quaternion.Euler(turn) * Vector3.one.normalized * strength;
+            Func<float> turn = () => (Random.Shared.NextSingle() * 2 - 1) * randomness;
+            Vector3 from = target.localScale, along = Quaternion.Euler(new Vector3(turn(), turn(), turn())) * Vector3.one.normalized * strength;
             return new Tween(target, duration, t => target.localScale = t >= 1 ? from : from + along * ((1 - t) * MathF.Sin(t * vibrato * 2 * MathF.PI)));
         }
 

@@ -1,7 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.UI): a plain scene of game objects and
-// components, played by Engine.Step in place of Unity's player loop. No rendering, sound, gravity or
-// collisions: Physics.Raycast tests box colliders, and triggers and particle hits come through
-// SendMessage, as physics would send them.
+// Stand-in for the Unity engine (UnityEngine, UnityEngine.UI): a plain scene played by Engine.Step.
+// No rendering, sound or gravity (sounds and gizmos print a line); Physics.Raycast tests box colliders,
+// and triggers and particle hits come through SendMessage, as physics would send them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,8 +18,7 @@ namespace UnityEngine
 
         internal static IEnumerable<Component> Active => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
 
-        /// <summary>Runs frames of Time.deltaTime for that long: Start, Update, rigidbodies, then
-        /// timers, coroutines, tweens and delayed destroys.</summary>
+        /// <summary>Runs frames: Start, Update, rigidbodies, then timers, coroutines, tweens, destroys.</summary>
         public static void Step(float seconds)
         {
             for (int n = (int)Math.Round(seconds / Time.deltaTime); n > 0; n--)
@@ -30,7 +28,7 @@ namespace UnityEngine
                 {
                     if (c is Rigidbody body && !body.isKinematic)
                     {
-                        body.velocity = body.velocity * (1 / (1 + body.drag * Time.deltaTime));
+                        body.velocity *= 1 / (1 + body.drag * Time.deltaTime);
                         body.transform.position += body.velocity * Time.deltaTime;
                     }
                     else if (c is MonoBehaviour b && b && b.enabled)
@@ -45,13 +43,7 @@ namespace UnityEngine
                 }
                 List<Func<bool>> due = tickers;
                 tickers = new List<Func<bool>>();
-                foreach (Func<bool> tick in due)
-                {
-                    if (tick())
-                    {
-                        tickers.Add(tick);
-                    }
-                }
+                tickers.AddRange(due.Where(tick => tick()).ToList());
                 Input.was = (bool[])Input.held.Clone();
             }
         }
@@ -69,15 +61,11 @@ namespace UnityEngine
             double due = time + delay - 0.001;
             tickers.Add(() =>
             {
-                if (time < due)
-                {
-                    return owner;
-                }
-                if (owner)
+                if (time >= due && owner)
                 {
                     action();
                 }
-                return false;
+                return time < due && owner;
             });
         }
     }
@@ -175,7 +163,6 @@ namespace UnityEngine
             return component;
         }
 
-        /// <summary>Calls that method, public or not, on each of this object's MonoBehaviours.</summary>
         public void SendMessage(string methodName, object value = null)
         {
             components.OfType<MonoBehaviour>().ToList().ForEach(b => b.Call(methodName, value));
@@ -221,8 +208,6 @@ namespace UnityEngine
             });
         }
 
-        /// <summary>Runs the routine to its first yield now, then on each frame once what it
-        /// yielded has stopped waiting.</summary>
         public void StartCoroutine(IEnumerator routine)
         {
             if (routine.MoveNext())
@@ -273,12 +258,7 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public int childCount => children.Count;
 
-        /// <summary>Setting it keeps the world pose.</summary>
-        public Transform parent
-        {
-            get => parentTransform;
-            set => SetParent(value);
-        }
+        public Transform parent { get => parentTransform; set => SetParent(value); }
 
         public Transform GetChild(int index) => children[index];
 
@@ -298,7 +278,6 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
-        /// <summary>A world offset in this transform's own axes and scale.</summary>
         internal Vector3 Local(Vector3 v) => Vector3.Scale(Quaternion.Inverse(rotation) * v, Inverse(lossyScale));
 
         internal IEnumerable<Transform> Tree() => children.SelectMany(c => c.Tree()).Prepend(this);
@@ -317,7 +296,7 @@ namespace UnityEngine
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 down => new Vector3(0, -1, 0);
         public float magnitude => MathF.Sqrt(Dot(this, this));
-        public Vector3 normalized => this / magnitude;
+        public Vector3 normalized => this * (1 / magnitude);
 
         public float this[int index]
         {
@@ -331,7 +310,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
     }
 
@@ -343,7 +321,6 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        /// <summary>Turns z first, then x, then y, in degrees.</summary>
         public static Quaternion Euler(Vector3 euler)
         {
             Vector3 h = euler * (MathF.PI / 360);
@@ -361,7 +338,6 @@ namespace UnityEngine
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-        /// <summary>The normalised blend of a and b along the shorter way.</summary>
         internal static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
             float s = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0 ? -t : t, r = 1 - t;
@@ -425,7 +401,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>The nearest enabled box collider (a unit cube in its own space) of an active object.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
         {
             hitInfo = default;
@@ -452,14 +427,13 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float nearClipPlane = 0.3f, farClipPlane = 1000, fieldOfView = 60;
+        public float nearClipPlane = 0.3f, farClipPlane = 1000;
 
         public static Camera main => Engine.Active.OfType<Camera>().FirstOrDefault(c => c.tag == "MainCamera");
 
-        /// <summary>The point at depth position.z along the view, through that screen point.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
-            float h = MathF.Tan(fieldOfView * MathF.PI / 360);
+            float h = MathF.Tan(MathF.PI / 6);
             Vector3 view = new Vector3((2 * position.x / Screen.width - 1) * h * Screen.width / Screen.height, (2 * position.y / Screen.height - 1) * h, 1);
             return transform.position + transform.rotation * view * position.z;
         }
@@ -480,7 +454,6 @@ namespace UnityEngine
 
     public class BoxCollider : Collider { }
 
-    /// <summary>Mass 1; it moves by its velocity unless kinematic, and drag slows it.</summary>
     public class Rigidbody : Component
     {
         public float drag;
@@ -507,7 +480,6 @@ namespace UnityEngine
 
     public class AudioClip : Object { }
 
-    /// <summary>No sound device: each shot writes one line.</summary>
     public class AudioSource : Behaviour
     {
         public void PlayOneShot(AudioClip clip) => Console.WriteLine($"sound: {clip.name}");
@@ -520,7 +492,6 @@ namespace UnityEngine
 
         public static int touchCount => 0;
 
-        /// <summary>Host side: holds or lets go of a mouse button from the next frame on.</summary>
         public static void SetMouseButton(int button, bool isHeld) => held[button] = isHeld;
 
         public static bool GetMouseButton(int button) => held[button];
@@ -541,7 +512,6 @@ namespace UnityEngine
         public static float deltaTime => 0.02f;
     }
 
-    /// <summary>No editor view: each drawing writes one line.</summary>
     public static class Gizmos
     {
         public static Color color;
