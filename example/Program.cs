@@ -2,8 +2,8 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-// The engine's part: loads the site at the level given, plays what a player and the physics would
-// send, with frames between, and prints one line of what came back after each.
+// The engine's part: loads the site at the given level, plays what a player and physics would send,
+// and prints a line of what came back after each.
 Site site = Site.Load(int.Parse(args[0]));
 ProgressBar progress = site.progressBar;
 PumpFiller pump = site.pump;

@@ -27,7 +27,7 @@ public class Site
     public WellConstruction wellBuilder;
     public BoxCollider rodPosition, upComing, destination, well;
 
-    /// <summary>Empties the scene, sets the level, builds the site and runs its first frame.</summary>
+    /// <summary>Builds the site afresh at that level and runs its first frame.</summary>
     public static Site Load(int level)
     {
         Engine.Clear();

@@ -116,7 +116,7 @@ namespace DG.Tweening
 
         public static Tween DOLocalRotate(this Transform target, Vector3 endValue, float duration) => Turn(target, duration, endValue, () => target.localRotation, q => target.localRotation = q);
 
-        // vibrato shakes along a direction up to randomness degrees off the diagonal, fading out.
+        // Fading shakes along a direction up to randomness degrees off the diagonal.
         public static Tween DOShakeScale(this Transform target, float duration, float strength, int vibrato, float randomness)
         {
             Func<float> turn = () => (Random.Shared.NextSingle() * 2 - 1) * randomness;

@@ -9,7 +9,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    /// <summary>The host side, for the example and the tests: runs frames and empties the scene.</summary>
+    /// <summary>The host side, for the example and the tests.</summary>
     public static class Engine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();

@@ -49,6 +49,7 @@ public class JobTests
         Engine.Step(2);
         SamePose(placing.placingObjectsPositions[0], placing.placingObjects[0].transform);
         SamePose(placing.placingObjectsPositions[1], placing.placingObjects[1].transform);
+        Assert.Null(placing.placingObjects[1].transform.parent);
         Assert.Equal(group == 1, site.gameManager.blinkPanel.activeSelf);
         Engine.Step(2.5f);
         Assert.Equal(lookAngle, site.freeLook.m_LookAngle);
@@ -189,7 +190,9 @@ public class JobTests
         Site site = Site.Load(level);
         site.upComing.gameObject.name = name;
         site.sand.gameObject.SendMessage("OnParticleCollision", site.upComing.gameObject);
-        Engine.Step(seconds);
+        Engine.Step(seconds - 0.1f);
+        Assert.Equal(height == 0, site.upComing.transform.localPosition.y == height);
+        Engine.Step(0.1f);
         Assert.Equal(height, site.upComing.transform.localPosition.y, 4);
         Assert.Equal(height == 0, site.upComing);
         Engine.Step(2);
