@@ -18,7 +18,7 @@ namespace UnityEngine
 
         internal static IEnumerable<Component> Active => objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components);
 
-        /// <summary>Runs frames: Start, Update, rigidbodies, then timers, coroutines, tweens, destroys.</summary>
+        /// <summary>Runs frames: Start, Update, rigidbodies, tweens, then timers, coroutines, destroys.</summary>
         public static void Step(float seconds)
         {
             for (int n = (int)Math.Round(seconds / Time.deltaTime); n > 0; n--)
@@ -43,7 +43,7 @@ namespace UnityEngine
                 }
                 List<Func<bool>> due = tickers;
                 tickers = new List<Func<bool>>();
-                tickers.AddRange(due.Where(tick => tick()).ToList());
+                tickers.AddRange(due.OrderBy(tick => tick.Target is not YieldInstruction).Where(tick => tick()).ToList());
                 Input.was = (bool[])Input.held.Clone();
             }
         }
