@@ -57,11 +57,14 @@ public class WellConstruction : MonoBehaviour
     void ConstructionMagic(int n)
     {
         // After the last child: hide this mesh, disable the prefab, and complete the level 3 s
-        // later.
+        // later, unless levels 6 or 7 did so already.
         if (n >= total)
         {
             transform.GetComponent<MeshRenderer>().enabled = false;
-            StartCoroutine(WaitForComplete());
+            if (placingPrefab.activeSelf)
+            {
+                StartCoroutine(WaitForComplete());
+            }
             placingPrefab.SetActive(false);
             return;
         }
@@ -71,7 +74,7 @@ public class WellConstruction : MonoBehaviour
             {
                 // Levels 6 and 7 also start completion once 176 or 159 parts are placed, and
                 // placement continues afterwards.
-                if (n >= 176)
+                if (n == 176)
                 {
                     StartCoroutine(WaitForComplete());
                     placingPrefab.SetActive(false);
@@ -79,7 +82,7 @@ public class WellConstruction : MonoBehaviour
             }
             else if (Preferences.Instance.Level == 7)
             {
-                if (n >= 159)
+                if (n == 159)
                 {
                     StartCoroutine(WaitForComplete());
                     placingPrefab.SetActive(false);
@@ -100,6 +103,7 @@ public class WellConstruction : MonoBehaviour
         // Clones are appended after the originals, so GetChild(current) still indexes an original.
         // The prefab only supplies the object, and the child supplies mesh and material.
         GameObject go = Instantiate(placingPrefab, transform.position, currentRot) as GameObject;
+        go.SetActive(true);
         go.GetComponent<MeshRenderer>().material = temp.transform.GetChild(current).GetComponent<MeshRenderer>().material;
         go.transform.SetParent(temp.transform);
         go.GetComponent<MeshFilter>().mesh = temp.transform.GetChild(current).GetComponent<MeshFilter>().mesh;

@@ -94,10 +94,6 @@ namespace UnityEngine
             {
                 Component clone = (Component)c.MemberwiseClone();
                 clone.gameObject = copy;
-                if (clone is MonoBehaviour b)
-                {
-                    b.started = false;
-                }
                 copy.components.Add(clone);
             }
             copy.transform.children = new List<Transform>();
