@@ -24,8 +24,7 @@ public class PlacingBricks : MonoBehaviour
         Vector3 mousePosF = Camera.main.ScreenToWorldPoint(mousePosFar);
         Vector3 mousePosN = Camera.main.ScreenToWorldPoint(mousePosNear);
 
-        Ray mr = new Ray(mousePosN, mousePosF - mousePosN);
-        return mr;
+        return new Ray(mousePosN, mousePosF - mousePosN);
     }
 
     void Update()

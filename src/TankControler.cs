@@ -50,12 +50,12 @@ public class TankControler : MonoBehaviour
     public void Firing()
     {
         audioSource.PlayOneShot(fireSound);
-        GameObject go = Instantiate(sparkParticles, bulletPos.transform.position, Quaternion.identity) as GameObject;
+        GameObject go = Instantiate(sparkParticles, bulletPos.transform.position, Quaternion.identity);
 
         // Sparks last 2 s and bullets last 5 s.
         Destroy(go, 2f);
 
-        GameObject bbb = Instantiate(bullet, bulletPos.transform.position, bulletPos.rotation) as GameObject;
+        GameObject bbb = Instantiate(bullet, bulletPos.transform.position, bulletPos.rotation);
         Rigidbody rb = bbb.gameObject.GetComponent<Rigidbody>();
 
         rb.AddForce(bulletPos.transform.forward * 10000);

@@ -102,7 +102,7 @@ public class WellConstruction : MonoBehaviour
 
         // Clones are appended after the originals, so GetChild(current) still indexes an original.
         // The prefab only supplies the object, and the child supplies mesh and material.
-        GameObject go = Instantiate(placingPrefab, transform.position, currentRot) as GameObject;
+        GameObject go = Instantiate(placingPrefab, transform.position, currentRot);
         go.SetActive(true);
         go.GetComponent<MeshRenderer>().material = temp.transform.GetChild(current).GetComponent<MeshRenderer>().material;
         go.transform.SetParent(temp.transform);
