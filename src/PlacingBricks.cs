@@ -14,7 +14,7 @@ public class PlacingBricks : MonoBehaviour
 
     GameObject gObj;
     Plane objPlane;
-    Vector3 mO;
+    Vector3 offset;
 
     Ray GenerateMouseRay()
     {
@@ -55,7 +55,7 @@ public class PlacingBricks : MonoBehaviour
 
                     // Offset from the grab point to the object's position, so the object does not
                     // jump to centre under the pointer.
-                    mO = gObj.transform.position - mRay.GetPoint(rayDistance);
+                    offset = gObj.transform.position - mRay.GetPoint(rayDistance);
                 }           
             }
         }
@@ -67,7 +67,7 @@ public class PlacingBricks : MonoBehaviour
 
             if (objPlane.Raycast(mRay, out rayDistance))
             {
-                gObj.transform.position = mRay.GetPoint(rayDistance) + mO;
+                gObj.transform.position = mRay.GetPoint(rayDistance) + offset;
             }
         }
         else if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Ended && gObj || Input.GetMouseButtonUp(0) && gObj)

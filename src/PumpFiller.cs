@@ -18,7 +18,7 @@ public class PumpFiller : MonoBehaviour
     public GameObject part2;
     public GameObject fillingParticles;
     public float rotateSpeed = 10;
-    bool moveLeft, moveRigh;
+    bool moveLeft, moveRight;
     public GameObject btnOn, btnOff;
     public GameObject collectionDetector;
     int count;
@@ -48,7 +48,7 @@ public class PumpFiller : MonoBehaviour
     private void Update()
     {
         // Right wins when both are held. Speed is in degrees per second through deltaTime.
-        if (moveRigh)
+        if (moveRight)
         {
             basePart.transform.Rotate(Vector3.down * rotateSpeed * Time.deltaTime);
         }
@@ -121,10 +121,10 @@ public class PumpFiller : MonoBehaviour
     }
     public void DownPointerRight()
     {
-        moveRigh = true;
+        moveRight = true;
     }
     public void UpPointerRight()
     {
-        moveRigh = false;
+        moveRight = false;
     }
 }

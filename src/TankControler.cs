@@ -55,17 +55,17 @@ public class TankControler : MonoBehaviour
         // Sparks last 2 s and bullets last 5 s.
         Destroy(go, 2f);
 
-        GameObject bbb = Instantiate(bullet, bulletPos.transform.position, bulletPos.rotation);
-        Rigidbody rb = bbb.gameObject.GetComponent<Rigidbody>();
+        GameObject newBullet = Instantiate(bullet, bulletPos.transform.position, bulletPos.rotation);
+        Rigidbody rb = newBullet.gameObject.GetComponent<Rigidbody>();
 
         rb.AddForce(bulletPos.transform.forward * 10000);
 
-        Destroy(bbb, 5);
+        Destroy(newBullet, 5);
 
-        ShakeCamer();
+        ShakeCamera();
     }
 
-    void ShakeCamer()
+    void ShakeCamera()
     {
         // Shakes the camera's scale for 1 s at strength 2 with 5 vibrations.
         myCame.transform.DOShakeScale(1, 2, 5, 10);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class WayPoints : MonoBehaviour
 {
-    Transform[] thaArray;
+    Transform[] transforms;
     public Color rayColor = Color.red;
     public List<Transform> paht_objs = new List<Transform>();
     /// <summary>
@@ -13,13 +13,13 @@ public class WayPoints : MonoBehaviour
     void OnDrawGizmos()
     {
         Gizmos.color = rayColor;
-        thaArray = GetComponentsInChildren<Transform>();
+        transforms = GetComponentsInChildren<Transform>();
         paht_objs.Clear();
-        foreach (Transform paht in thaArray)
+        foreach (Transform point in transforms)
         {
-            if (paht != transform)
+            if (point != transform)
             {
-                paht_objs.Add(paht);
+                paht_objs.Add(point);
             }
         }
         for (int x = 0; x < paht_objs.Count; x++)
@@ -27,8 +27,8 @@ public class WayPoints : MonoBehaviour
             Vector3 pos = paht_objs[x].position;
             if (x > 0)
             {
-                Vector3 prewPos = paht_objs[x - 1].position;
-                Gizmos.DrawLine(prewPos, pos);
+                Vector3 prevPos = paht_objs[x - 1].position;
+                Gizmos.DrawLine(prevPos, pos);
                 Gizmos.DrawWireSphere(pos, 0.3f);
             }
         }

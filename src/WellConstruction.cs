@@ -16,7 +16,7 @@ public class WellConstruction : MonoBehaviour
     int total;
     int current;
 
-    GameObject temp;
+    GameObject well;
 
     Vector3 currentPos;
     Vector3 currentScale;
@@ -32,10 +32,10 @@ public class WellConstruction : MonoBehaviour
         {
             // Untagging stops the same well from starting a second build.
             other.tag = "Untagged";
-            temp = other.gameObject;
+            well = other.gameObject;
             // Requires an active object tagged "Blinking".
             GameObject.FindGameObjectWithTag("Blinking").gameObject.SetActive(false);
-            total = temp.transform.childCount;
+            total = well.transform.childCount;
             current = 0;
             // orgScale is the running target scale for this object, starting from its current
             // scale.
@@ -96,17 +96,17 @@ public class WellConstruction : MonoBehaviour
 
         transform.DOScale(orgScale, timeSpeed);
 
-        currentPos = temp.transform.GetChild(current).transform.position;
-        currentRot = temp.transform.GetChild(current).transform.rotation;
-        currentScale = temp.transform.GetChild(current).transform.localScale;
+        currentPos = well.transform.GetChild(current).transform.position;
+        currentRot = well.transform.GetChild(current).transform.rotation;
+        currentScale = well.transform.GetChild(current).transform.localScale;
 
         // Clones are appended after the originals, so GetChild(current) still indexes an original.
         // The prefab only supplies the object, and the child supplies mesh and material.
         GameObject go = Instantiate(placingPrefab, transform.position, currentRot);
         go.SetActive(true);
-        go.GetComponent<MeshRenderer>().material = temp.transform.GetChild(current).GetComponent<MeshRenderer>().material;
-        go.transform.SetParent(temp.transform);
-        go.GetComponent<MeshFilter>().mesh = temp.transform.GetChild(current).GetComponent<MeshFilter>().mesh;
+        go.GetComponent<MeshRenderer>().material = well.transform.GetChild(current).GetComponent<MeshRenderer>().material;
+        go.transform.SetParent(well.transform);
+        go.GetComponent<MeshFilter>().mesh = well.transform.GetChild(current).GetComponent<MeshFilter>().mesh;
         go.transform.rotation = currentRot;
 
         go.transform.DOScaleX(currentScale.x, timeSpeed);
