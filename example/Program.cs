@@ -19,7 +19,7 @@ void Play(string what, float seconds, Func<string> result)
 Play("start", 0, () => $"level {args[0]}, bar {Shown(progress.progressBar)}, {Progress()}");
 Input.mousePosition = new Vector3(400, 300, 0);
 Input.SetMouseButton(0, true);
-Engine.Step(0.02f);
+Engine.Step(Time.deltaTime);
 Input.mousePosition = new Vector3(480, 360, 0);
 Play("brick dragged", 0.1f, () => $"at {site.brick.position}");
 Input.SetMouseButton(0, false);

@@ -33,7 +33,7 @@ public class Site
         Engine.Clear();
         Preferences.Instance.Level = level;
         Site site = new Site();
-        Engine.Step(0.02f);
+        Engine.Step(Time.deltaTime);
         return site;
     }
 

@@ -27,7 +27,7 @@ public class JobTests
         site.brick.tag = tag;
         Input.mousePosition = new Vector3(410, 300, 0);
         Input.SetMouseButton(0, true);
-        Engine.Step(0.02f);
+        Engine.Step(Time.deltaTime);
         Input.mousePosition = new Vector3(490, 300, 0);
         Engine.Step(0.1f);
         Near(new Vector3(draggedX, 0, 0), site.brick.position);
